@@ -821,9 +821,9 @@ namespace ReadingMode
                 // This reads the selected app IDs and desktop exe paths from the per-user file.
                 // The Names strings are read but not used below.
                 String[] AppIDs = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/metro");
-                String AppIDsString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/metro");
+                String[] AppIDsString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/metro");
                 String[] AppExes = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/desktop");
-                String AppExesString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/desktop");
+                String[] AppExesString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/desktop");
                 
                     this.Dispatcher.BeginInvoke(new System.Action(() =>
                     {
@@ -1360,9 +1360,9 @@ namespace ReadingMode
                 ListEditALLAppBackgroundGrid.Clear();
 
                 String[] AppIDs = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/metro");
-                String AppIDsString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/metro");
+                String[] AppIDsString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/metro");
                 String[] AppExes = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/desktop");
-                String AppExesString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/desktop");
+                String[] AppExesString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/desktop");
                 // The recommended IDs come from the per-user file's recommand nodes. Entries found
                 // there go to the left list, and all other apps go to the right list.
                 String[] AppIDs2 = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/recommand/metro");
