@@ -570,6 +570,7 @@ namespace ReadingMode
             this.BBack.Height = BBack.Width;
             SetUI.setCustomUIElement(TBMain_title, -1, -1, 35, 167, 0, 0, 36);
             SetUI.setCustomUIElement(BMain_edit, 39, 86, 0, 167, 307, 0, 20);
+            SetUI.setCustomUIElement(BMain_add, 39, 39, 0, 167, 403, 0, 20);
             SetUI.setCustomUIElement(MainSelectedAppSV, 483, 1308, 35, 250, 0, 0, -1);
             SetUI.setCustomUIElement(MainSelectedAppList, -1, -1, 10, 10, 10, 10, -1);
             SetUI.setCustomUIElement(TBMain_empty, -1, -1, 78, 409, 0, 0, 28);
@@ -648,6 +649,7 @@ namespace ReadingMode
             SetUI.setCustomUIElement(GBot, 107, -1, 0, 1259, 0, 0, -1);
 
             SetUI.setCustomUIElement(BMain_edit, 39, 86, 0, 207, 307, 0, 20);
+            SetUI.setCustomUIElement(BMain_add, 39, 39, 0, 207, 403, 0, 20);
             this.BBack.Height = BBack.Width;
             SetUI.setCustomUIElement(TBMain_title, -1, -1, 35, 207, 0, 0, 28);
             SetUI.setCustomUIElement(MainSelectedAppSV, 940, 708, 31, 335, 0, 0, -1);
@@ -1033,12 +1035,12 @@ namespace ReadingMode
                 String[] AppExes2 = XMLControler.readXML(MainWindow.XmlPath, "//recommand", "desktop").Split(',');
 
 
+                this.Dispatcher.BeginInvoke(new System.Action(() =>
+                {
                 // A new TouchDown handler is attached every time this method runs, so the handler
                 // count grows with each visit.
                 RecommandList.TouchDown += new EventHandler<System.Windows.Input.TouchEventArgs>(RecommandList_TouchDown);
 
-                // This block changes WPF properties directly from the worker thread instead of
-                // through the Dispatcher.
                 if (rotation == 0)
                 {
                     this.RecommandList.Orientation = Orientation.Horizontal;
@@ -1061,6 +1063,7 @@ namespace ReadingMode
                     this.AllSV.HorizontalScrollBarVisibility = ScrollBarVisibility.Disabled;
                     this.AllSV.VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
                 }
+                }));
 
                 MetroAppsSearcher searcher = new MetroAppsSearcher();
                 List<MetroAppsElement> _appList = searcher.GetMetroAppList();
@@ -2404,6 +2407,10 @@ namespace ReadingMode
                     {
                         DoDelete();
 
+                    }
+                    else if (ReceivedMessage.lpData.Equals("Start"))
+                    {
+                        RaiseToTop();
                     }
                 }
 

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Interop;
 
 namespace ReadingMode
 {
@@ -86,12 +87,22 @@ namespace ReadingMode
         public DeleteWindow()
         {
             InitializeComponent();
+            initStrings();
             
             SystemParameters.StaticPropertyChanged += SystemParameters_StaticPropertyChanged;
             // Centres the window on the primary screen, using the 500x250 size set in the XAML.
             Left = SystemParameters.PrimaryScreenWidth / 2 - Width / 2;
             Top = SystemParameters.PrimaryScreenHeight / 2 - Height / 2;
             IsVisibleChanged += DeleteWindow_IsVisibleChanged;
+            SourceInitialized += DeleteWindow_SourceInitialized;
+        }
+
+        private void DeleteWindow_SourceInitialized(object sender, EventArgs e)
+        {
+            // The hook needs the window handle, which exists only from SourceInitialized on.
+            IntPtr windowHandle = new WindowInteropHelper(this).Handle;
+            RegistryAdminWindowMessage(windowHandle, WM_COPYDATA);
+            HwndSource.FromHwnd(windowHandle).AddHook(WndProc);
         }
 
         private void DeleteWindow_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -60,5 +60,30 @@ namespace ReadingMode.Tests
             Assert.False(XMLControler.SaveXmlNodes(Xml, "/setting/metro", names, new List<string> { "only.one_8wekyb3d8bbwe" }));
             Assert.Equal(before, File.ReadAllText(Xml));
         }
+
+        [Fact]
+        public void TheAddPageWritesAndReadsTheShippedSharedFile()
+        {
+            // setting.xml ships beside the program; the add page's OK writes it with writeXML.
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "setting.xml"), Xml);
+            string recommended = "Microsoft.Reader_8wekyb3d8bbwe,Microsoft.BingNews_8wekyb3d8bbwe,microsoft.windowscommunicationsapps_8wekyb3d8bbwe";
+            Assert.Equal("", XMLControler.readXML(Xml, "//metro", "id"));
+            Assert.Equal(recommended, XMLControler.readXML(Xml, "//recommand", "metro"));
+
+            Assert.True(XMLControler.writeXML(Xml, "//metro", "id", "Microsoft.Reader_8wekyb3d8bbwe,Microsoft.BingNews_8wekyb3d8bbwe"));
+            Assert.True(XMLControler.writeXML(Xml, "//metro", "name", "Reader,News"));
+            Assert.True(XMLControler.writeXML(Xml, "//desktop", "exe", @"C:\Windows\notepad.exe"));
+            Assert.True(XMLControler.writeXML(Xml, "//desktop", "name", "notepad"));
+            Assert.False(XMLControler.writeXML(Xml, "//metro", "colour", "red"));
+            Assert.Equal("Microsoft.Reader_8wekyb3d8bbwe,Microsoft.BingNews_8wekyb3d8bbwe", XMLControler.readXML(Xml, "//metro", "id"));
+            Assert.Equal("Reader,News", XMLControler.readXML(Xml, "//metro", "name"));
+            Assert.Equal(@"C:\Windows\notepad.exe", XMLControler.readXML(Xml, "//desktop", "exe"));
+            Assert.Equal("notepad", XMLControler.readXML(Xml, "//desktop", "name"));
+            Assert.Equal(recommended, XMLControler.readXML(Xml, "//recommand", "metro"));
+
+            File.WriteAllText(Xml, "<setting><title><en-us>Reading mode</en-us></title><empty /></setting>");
+            Assert.Equal("Reading mode", XMLControler.readXML(Xml, "//title", "zh-tw"));
+            Assert.Equal("", XMLControler.readXML(Xml, "//empty", "zh-tw"));
+        }
     }
 }
