@@ -90,16 +90,15 @@ namespace ReadingMode
         }
 
         /// <summary>
-        /// The stored path is lower-cased before the compare but the argument is not, so a
-        /// packageName with capitals never matches and is added again. Duplicate checks only work
-        /// with lower-case input.
+        /// Both the stored path and the argument are lower-cased before the compare, so the
+        /// duplicate check ignores case.
         /// </summary>
         public void AddMetroApp(string name, string packageName)
         {
             bool exist = false;
             foreach (AppInfo info in this._metroAppInfo)
             {
-                if (info.Path.ToLowerInvariant() == packageName)
+                if (info.Path.ToLowerInvariant() == packageName.ToLowerInvariant())
                 {
                     exist = true;
                     break;
@@ -122,7 +121,7 @@ namespace ReadingMode
         {
             foreach (AppInfo info in this._metroAppInfo)
             {
-                if (info.Path.ToLowerInvariant() == packageName)
+                if (info.Path.ToLowerInvariant() == packageName.ToLowerInvariant())
                 {
                     this._metroAppInfo.Remove(info);
                     break;
@@ -153,7 +152,7 @@ namespace ReadingMode
             bool exist = false;
             foreach (AppInfo info in this._desktopAppInfo)
             {
-                if (info.Path.ToLowerInvariant() == path)
+                if (info.Path.ToLowerInvariant() == path.ToLowerInvariant())
                 {
                     exist = true;
                     break;
@@ -172,7 +171,7 @@ namespace ReadingMode
         {
             foreach (AppInfo info in this._desktopAppInfo)
             {
-                if (info.Path.ToLowerInvariant() == path)
+                if (info.Path.ToLowerInvariant() == path.ToLowerInvariant())
                 {
                     this._desktopAppInfo.Remove(info);
                     break;

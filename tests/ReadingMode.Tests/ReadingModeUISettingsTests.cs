@@ -56,18 +56,24 @@ namespace ReadingMode.Tests
         }
 
         [Fact]
-        public void MetroAppsAreAddedOnceRemovedAndSaved()
+        public void AppsAreAddedOnceRemovedAndSaved()
         {
             ReadingModeUISettings settings = new ReadingModeUISettings();
             settings.AddMetroApp("News", "microsoft.bingnews_8wekyb3d8bbwe");
             settings.AddMetroApp("News", "microsoft.bingnews_8wekyb3d8bbwe");
             settings.AddMetroApp("Reader", "microsoft.reader_8wekyb3d8bbwe");
             settings.RemoveMetroApp("Reader", "microsoft.reader_8wekyb3d8bbwe");
+            // Package names and exe paths keep their capitals; removing them must still match.
+            settings.AddMetroApp("Mail", "Microsoft.WindowsCommunicationsApps_8wekyb3d8bbwe");
+            settings.RemoveMetroApp("Mail", "Microsoft.WindowsCommunicationsApps_8wekyb3d8bbwe");
+            settings.AddDesktopApp("Notepad", "C:\\Windows\\Notepad.exe");
+            settings.RemoveDesktopApp("Notepad", "C:\\Windows\\Notepad.exe");
             settings.Mode = 1;
             settings.Save();
 
             ReadingModeUISettings loaded = new ReadingModeUISettings();
             Assert.Equal(new[] { "microsoft.bingnews_8wekyb3d8bbwe" }, loaded.GetMetroAppPackageList());
+            Assert.Empty(loaded.GetDesktopAppPackageList());
             Assert.Equal(1, loaded.Mode);
         }
     }
