@@ -40,8 +40,8 @@ namespace ReadingMode
         public static string ProgramDataPath = Environment.CurrentDirectory;
         /// <summary>
         /// XmlPath is the shared settings file. The add flow and DoDelete read and write it with
-        /// readXML and writeXML. The per-user file CurrentUserXmlPath is a separate document, so
-        /// the two are never kept in step by this class.
+        /// readXML and writeXML. The add flow also appends its choices to the per-user file
+        /// CurrentUserXmlPath, which the main and edit pages read.
         /// </summary>
         public static string XmlPath = ProgramDataPath + "/setting.xml";
         /// <summary>
@@ -1025,10 +1025,10 @@ namespace ReadingMode
                 MetroAppNamesString = XMLControler.readXML(MainWindow.XmlPath, "//metro", "name");
                 DesktopAppNamesString = XMLControler.readXML(MainWindow.XmlPath, "//desktop", "name");
 
-                // On an empty attribute, Split gives a single empty entry. That entry matches only
-                // an app whose ID is the empty string.
-                String[] AppIDs = MetroAppIDsString.Split(',');
-                String[] AppExes = DesktopAppExesString.Split(',');
+                // The apps already chosen are the per-user file's entries, as on the main and
+                // edit pages.
+                String[] AppIDs = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/metro");
+                String[] AppExes = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/desktop");
                 String[] AppNames = MetroAppNamesString.Split(',');
                 String[] AppNames2 = DesktopAppNamesString.Split(',');
                 String[] AppIDs2 = XMLControler.readXML(MainWindow.XmlPath, "//recommand", "metro").Split(',');
@@ -1841,20 +1841,29 @@ namespace ReadingMode
             String NewMetroAppIDsString = MetroAppIDsString;
             String NewDesktopAppNameString = DesktopAppNamesString;
             String NewDesktopAppExesString = DesktopAppExesString;
+            List<String> metroListID = new List<String>(XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/metro"));
+            List<String> metroListName = new List<String>(XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/metro"));
+            List<String> desktopListExe = new List<String>(XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/desktop"));
+            List<String> desktopListName = new List<String>(XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/desktop"));
 
-            // Newly checked apps are appended to the existing strings. Apps that are already
-            // stored cannot appear in these lists, because SetAddAppList leaves them out.
+            // Newly checked apps are appended to the existing strings and to the per-user lists.
+            // Apps that are already stored cannot appear in these lists, because SetAddAppList
+            // leaves them out.
             for (int i = 0; i < ListRecommandAppCheckImage.Count; i++)
             {
                 if (ListRecommandAppCheckImage[i].Source == BitmapCheckImage)
                 {
                     if (ListRecommandAppElement[i].isMetro)
                     {
+                        metroListName.Add(ListRecommandAppElement[i].Name);
+                        metroListID.Add(ListRecommandAppElement[i].IDorExePath);
                         NewMetroAppNameString = setAppStringValue(NewMetroAppNameString, ListRecommandAppElement[i].Name);
                         NewMetroAppIDsString = setAppStringValue(NewMetroAppIDsString, ListRecommandAppElement[i].IDorExePath);
                     }
                     else
                     {
+                        desktopListName.Add(ListRecommandAppElement[i].Name);
+                        desktopListExe.Add(ListRecommandAppElement[i].IDorExePath);
                         NewDesktopAppNameString = setAppStringValue(NewDesktopAppNameString, ListRecommandAppElement[i].Name);
                         NewDesktopAppExesString = setAppStringValue(NewDesktopAppExesString, ListRecommandAppElement[i].IDorExePath);
                     }
@@ -1867,11 +1876,15 @@ namespace ReadingMode
                 {
                     if (ListALLAppElement[i].isMetro)
                     {
+                        metroListName.Add(ListALLAppElement[i].Name);
+                        metroListID.Add(ListALLAppElement[i].IDorExePath);
                         NewMetroAppNameString = setAppStringValue(NewMetroAppNameString, ListALLAppElement[i].Name);
                         NewMetroAppIDsString = setAppStringValue(NewMetroAppIDsString, ListALLAppElement[i].IDorExePath);
                     }
                     else
                     {
+                        desktopListName.Add(ListALLAppElement[i].Name);
+                        desktopListExe.Add(ListALLAppElement[i].IDorExePath);
                         NewDesktopAppNameString = setAppStringValue(NewDesktopAppNameString, ListALLAppElement[i].Name);
                         NewDesktopAppExesString = setAppStringValue(NewDesktopAppExesString, ListALLAppElement[i].IDorExePath);
                     }
@@ -1882,6 +1895,8 @@ namespace ReadingMode
             XMLControler.writeXML(MainWindow.XmlPath, "//metro", "id", NewMetroAppIDsString);
             XMLControler.writeXML(MainWindow.XmlPath, "//desktop", "name", NewDesktopAppNameString);
             XMLControler.writeXML(MainWindow.XmlPath, "//desktop", "exe", NewDesktopAppExesString);
+            XMLControler.SaveXmlNodes(CurrentUserXmlPath, "/setting/metro", metroListName, metroListID);
+            XMLControler.SaveXmlNodes(CurrentUserXmlPath, "/setting/desktop", desktopListName, desktopListExe);
 
             Thread th = new Thread(this.SetMainSelectedAppList);
             th.SetApartmentState(ApartmentState.STA);
