@@ -2132,6 +2132,9 @@ namespace ReadingMode
 
         private void BEditCancel_Grid_Click(object sender, RoutedEventArgs e)
         {
+            BSetting.Visibility = Visibility.Visible;
+            GBot.Visibility = Visibility.Hidden;
+            motherLine2.Visibility = Visibility.Hidden;
             Imain.Visibility = Visibility.Visible;
             SBmother.Visibility = Visibility.Visible;
             TSettingEnable.Visibility = Visibility.Hidden;
@@ -2313,6 +2316,11 @@ namespace ReadingMode
 
         private void BSettingCancel_Grid_Click(object sender, RoutedEventArgs e)
         {
+            GBot.Visibility = Visibility.Hidden;
+            motherLine2.Visibility = Visibility.Hidden;
+            CBSort.Visibility = System.Windows.Visibility.Visible;
+            this.BSetting.Visibility = Visibility.Visible;
+            Tmain.Text = Multi_Language.TReading_mode[this.myLanguage];
             this.MainGrid.Visibility = Visibility.Visible;
             this.SettingGrid.Visibility = Visibility.Hidden;
             this.BBack.Visibility = Visibility.Hidden;
