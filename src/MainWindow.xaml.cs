@@ -1339,9 +1339,11 @@ namespace ReadingMode
                     return;
                 }
 
+                // OK saves exactly the rows in the lists, so it waits until every row is in.
                 this.Dispatcher.BeginInvoke(new System.Action(() =>
                 {
                     this.CBSort.IsEnabled = false;
+                    this.BEditDelete_Grid.IsEnabled = false;
                 }));
 
                 isEditListSetting = 1;
@@ -1739,6 +1741,7 @@ namespace ReadingMode
                 this.Dispatcher.BeginInvoke(new System.Action(() =>
                 {
                     this.CBSort.IsEnabled = true;
+                    this.BEditDelete_Grid.IsEnabled = true;
                 }));
             }
             catch (Exception ex)
