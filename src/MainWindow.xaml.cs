@@ -1005,18 +1005,16 @@ namespace ReadingMode
                     RecommandList.Children.Clear();
                     AllList.Children.Clear();
 
+                    // The parallel lists are cleared on the UI thread with the rows, as they are
+                    // filled and read there.
+                    ListALLAppButton.Clear();
+                    ListALLAppCheckImage.Clear();
+                    ListRecommandAppButton.Clear();
+                    ListRecommandAppCheckImage.Clear();
+                    ListRecommandAppElement.Clear();
+                    ListALLAppElement.Clear();
                 }));
 
-
-                // The parallel lists are cleared on this worker thread, while the child Clear is
-                // only queued. Clicks on existing rows before that Clear runs find no matching
-                // button.
-                ListALLAppButton.Clear();
-                ListALLAppCheckImage.Clear();
-                ListRecommandAppButton.Clear();
-                ListRecommandAppCheckImage.Clear();
-                ListRecommandAppElement.Clear();
-                ListALLAppElement.Clear();
 
                 // The add page reads comma-joined attribute strings from the shared XmlPath file.
                 // The main and edit pages read nodes from the per-user file.
@@ -1353,16 +1351,15 @@ namespace ReadingMode
                     EditRecommandList.Children.Clear();
                     EditAllList.Children.Clear();
 
+                    ListEditALLAppButton.Clear();
+                    ListEditALLAppCheckImage.Clear();
+                    ListEditRecommandAppButton.Clear();
+                    ListEditRecommandAppCheckImage.Clear();
+                    ListEditRecommandAppElement.Clear();
+                    ListEditALLAppElement.Clear();
+                    ListEditRecommandAppBackgroundGrid.Clear();
+                    ListEditALLAppBackgroundGrid.Clear();
                 }));
-
-                ListEditALLAppButton.Clear();
-                ListEditALLAppCheckImage.Clear();
-                ListEditRecommandAppButton.Clear();
-                ListEditRecommandAppCheckImage.Clear();
-                ListEditRecommandAppElement.Clear();
-                ListEditALLAppElement.Clear();
-                ListEditRecommandAppBackgroundGrid.Clear();
-                ListEditALLAppBackgroundGrid.Clear();
 
                 String[] AppIDs = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/metro");
                 String[] AppIDsString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/metro");
