@@ -104,8 +104,8 @@ namespace ReadingMode
 
         /// <summary>
         /// These fields hold the comma-joined lists read from XmlPath by SetAddAppList.
-        /// BOk_AddGrid_Click and DoDelete start from them, so they reflect the file only as of the
-        /// last SetAddAppList run.
+        /// BOk_AddGrid_Click starts from them, so they reflect the file only as of the last
+        /// SetAddAppList run. DoDelete reads the file itself.
         /// </summary>
         private static string MetroAppIDsString = "";
         private static string DesktopAppExesString = "";
@@ -1908,19 +1908,23 @@ namespace ReadingMode
         }
 
         /// <summary>
-        /// This removes one entry from a comma-joined list. A leading match takes the plain value.
-        /// Otherwise the value with its leading comma is removed. For example, "a,b,c" with "b"
-        /// gives "a,c". Replace removes every occurrence of the matched text.
+        /// This removes one whole entry from a comma-joined list. A first entry is removed with
+        /// the comma after it. Otherwise the entry is removed with its leading comma. For example,
+        /// "a,b,c" with "b" gives "a,c", and "ab,b" with "a" stays as it is.
         /// </summary>
         private String DeleteAppStringValue(String S, String input)
         {
-            if (S.StartsWith(input))
+            if (S.Equals(input) || S.StartsWith(input + ",", StringComparison.Ordinal))
             {
-                S = S.Replace(input, "");
+                S = S.Substring(Math.Min(input.Length + 1, S.Length));
             }
             else
             {
-                S = S.Replace("," + input, "");
+                int index = (S + ",").IndexOf("," + input + ",", StringComparison.Ordinal);
+                if (index >= 0)
+                {
+                    S = S.Remove(index, input.Length + 1);
+                }
             }
             return S;
         }
@@ -2261,10 +2265,10 @@ namespace ReadingMode
         /// </summary>
         public void DoDelete()
         {
-            String NewMetroAppNameString = MetroAppNamesString;
-            String NewMetroAppIDsString = MetroAppIDsString;
-            String NewDesktopAppNameString = DesktopAppNamesString;
-            String NewDesktopAppExesString = DesktopAppExesString;
+            String NewMetroAppNameString = XMLControler.readXML(MainWindow.XmlPath, "//metro", "name");
+            String NewMetroAppIDsString = XMLControler.readXML(MainWindow.XmlPath, "//metro", "id");
+            String NewDesktopAppNameString = XMLControler.readXML(MainWindow.XmlPath, "//desktop", "name");
+            String NewDesktopAppExesString = XMLControler.readXML(MainWindow.XmlPath, "//desktop", "exe");
 
             for (int i = 0; i < ListEditRecommandAppCheckImage.Count; i++)
             {
