@@ -33,11 +33,10 @@ namespace ReadingMode
         /// </summary>
         public const int WM_COPYDATA = 74;
         /// <summary>
-        /// This path is built from the working directory at the time the type is initialised, not
-        /// from the folder the executable sits in. XmlPath follows whatever directory the process
-        /// was started from.
+        /// The folder the executable sits in, whatever directory the process was started from.
+        /// XmlPath lies there.
         /// </summary>
-        public static string ProgramDataPath = Environment.CurrentDirectory;
+        public static string ProgramDataPath = Path.GetDirectoryName(AppContext.BaseDirectory);
         /// <summary>
         /// XmlPath is the shared settings file. The add flow and DoDelete read and write it with
         /// readXML and writeXML. The add flow also appends its choices to the per-user file
@@ -748,7 +747,8 @@ namespace ReadingMode
         #endregion
 
         /// <summary>
-        /// Each wheel notch moves three lines left or right. The Delta sign picks the direction.
+        /// Each wheel notch moves three lines left or right, or up or down in portrait. The Delta
+        /// sign picks the direction.
         /// </summary>
         private void AllSV_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
@@ -762,7 +762,7 @@ namespace ReadingMode
                     s.LineLeft();
                 }
                 else
-                    if (rotation == 0)
+                    if (rotation == 1)
                     {
                         s.LineUp();
                         s.LineUp();
@@ -778,11 +778,11 @@ namespace ReadingMode
                     s.LineRight();
                 }
                 else
-                    if (rotation == 0)
+                    if (rotation == 1)
                     {
-                        s.LineUp();
-                        s.LineUp();
-                        s.LineUp();
+                        s.LineDown();
+                        s.LineDown();
+                        s.LineDown();
                     }
             }
             e.Handled = true;
