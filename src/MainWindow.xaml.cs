@@ -93,11 +93,11 @@ namespace ReadingMode
         private static double sw = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
         private static double sh = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
         /// <summary>
-        /// fh scales font sizes by screen area relative to the design size, since 1366 × 768 =
-        /// 1049088. On a 1920×1080 screen, fh = 2073600/1049088 ≈ 1.977, so a 16-unit font becomes
-        /// about 31.6.
+        /// fh scales font sizes by the square root of the screen area relative to the design size,
+        /// since 1366 × 768 = 1049088, so fonts grow as the boxes do. On a 1920×1080 screen, fh =
+        /// √(2073600/1049088) ≈ 1.406, so a 16-unit font becomes about 22.5.
         /// </summary>
-        private static double fh = (double)(SystemParameters.PrimaryScreenWidth * SystemParameters.PrimaryScreenHeight / 1049088.000);
+        private static double fh = Math.Sqrt(SystemParameters.PrimaryScreenWidth * SystemParameters.PrimaryScreenHeight / 1049088.000);
         private int sleeptime = 30;
         private string language = CultureInfo.CurrentUICulture.ToString().ToLower();
 
@@ -385,7 +385,7 @@ namespace ReadingMode
         {
             sw = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
             sh = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
-            fh = (double)(SystemParameters.PrimaryScreenWidth * SystemParameters.PrimaryScreenHeight / 1049088.000);
+            fh = Math.Sqrt(SystemParameters.PrimaryScreenWidth * SystemParameters.PrimaryScreenHeight / 1049088.000);
         }
 
         private void MainWindow_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -616,8 +616,8 @@ namespace ReadingMode
 
             SetUI.setCustomUIElement(BSettingOk_Grid, 39, 125, 0, 0, 36, 30, 20);
 
-            // One shared transform is applied to both radio buttons. For example, with fh ≈ 1.977
-            // on a 1920×1080 screen, the scale is about 2.77.
+            // One shared transform is applied to both radio buttons. For example, with fh ≈ 1.406
+            // on a 1920×1080 screen, the scale is about 1.97.
             ScaleTransform myST = new ScaleTransform(1.4*fh, 1.4*fh, 0, 0);
             RBSetting1.LayoutTransform = myST;
             RBSetting2.LayoutTransform = myST;

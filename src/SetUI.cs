@@ -12,10 +12,10 @@ namespace ReadingMode
         public static double sw = SystemParameters.PrimaryScreenWidth / 1366;//界面开发者的显示器宽
         public static double sh = SystemParameters.PrimaryScreenHeight / 768;//界面开发者的显示器高
         /// <summary>
-        /// The font factor is an area ratio, not a linear one. At 1920x1080 it is 2073600/1049088 ≈
-        /// 1.98, against sw ≈ 1.41.
+        /// The font factor is the square root of the area ratio, so fonts scale linearly with the
+        /// boxes. At 1920x1080 it is √(2073600/1049088) ≈ 1.41, like sw ≈ 1.41.
         /// </summary>
-        public static double fh = (SystemParameters.PrimaryScreenWidth * SystemParameters.PrimaryScreenHeight) / (1366 * 768);//字体比例
+        public static double fh = Math.Sqrt((SystemParameters.PrimaryScreenWidth * SystemParameters.PrimaryScreenHeight) / (1366 * 768));//字体比例
 
         public SetUI()
         {
@@ -32,13 +32,13 @@ namespace ReadingMode
             {
                 sw = SystemParameters.PrimaryScreenWidth / 1366;
                 sh = SystemParameters.PrimaryScreenHeight / 768;
-                fh = (SystemParameters.PrimaryScreenWidth * SystemParameters.PrimaryScreenHeight) / (1366 * 768);
+                fh = Math.Sqrt((SystemParameters.PrimaryScreenWidth * SystemParameters.PrimaryScreenHeight) / (1366 * 768));
             }
             else
             {
                 sw = SystemParameters.PrimaryScreenWidth / 768;
                 sh = SystemParameters.PrimaryScreenHeight / 1366;
-                fh = (SystemParameters.PrimaryScreenWidth * SystemParameters.PrimaryScreenHeight) / (1366 * 768);
+                fh = Math.Sqrt((SystemParameters.PrimaryScreenWidth * SystemParameters.PrimaryScreenHeight) / (1366 * 768));
             }
         }
 
@@ -145,9 +145,7 @@ namespace ReadingMode
         public static void setLineUIElement(FrameworkElement ui)
         {
             ui.Width = Math.Ceiling(ui.Width * sw);
-            // Height is taken from the already scaled Width, which scales the width factor twice
-            // and ignores the original Height.
-            ui.Height = Math.Ceiling(ui.Width * sw);
+            ui.Height = Math.Ceiling(ui.Height * sh);
 
             ui.Margin = new Thickness(ui.Margin.Left * sw, ui.Margin.Top * sh, ui.Margin.Right * sw, ui.Margin.Bottom * sh);
         }
