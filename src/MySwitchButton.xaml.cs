@@ -11,10 +11,12 @@ namespace ReadingMode
 
         /// <summary>
         /// Registered under the name "StatusOn", which is the name used when binding in XAML, even
-        /// though the field is named differently.
+        /// though the field is named differently. A change made through SetValue or a binding
+        /// moves the knob too.
         /// </summary>
         public static DependencyProperty SeamlessStatusProperty =
-                    DependencyProperty.Register("StatusOn", typeof(bool), typeof(MySwitchButton));
+                    DependencyProperty.Register("StatusOn", typeof(bool), typeof(MySwitchButton),
+                        new PropertyMetadata(false, (d, e) => ((MySwitchButton)d).UpdateImage()));
 
         public delegate void StatusChangeHandler();
         private StatusChangeHandler statusChangedEvent;
@@ -30,8 +32,8 @@ namespace ReadingMode
         public bool StatusOn
         {
             get { return (bool)GetValue(SeamlessStatusProperty); }
-            // Setting the value through the CLR property also moves the knob. A value set through
-            // SetValue or a binding skips UpdateImage.
+            // Setting the value through the CLR property moves the knob even when the value is
+            // unchanged, which puts back a knob left midway by a drag.
             set { SetValue(SeamlessStatusProperty, value); UpdateImage(); }
         }
 
