@@ -303,11 +303,7 @@ namespace ReadingMode
                                                                     String tmp = Path.GetFileNameWithoutExtension(files);
                                                                     if (tmp.ToLowerInvariant().Contains(fileName.ToLowerInvariant() + ".scale"))
                                                                     {
-                                                                        // Only the file name is stored here, without the
-                                                                        // manifest's sub-folder, so the final path check
-                                                                        // below can fail and fall through to
-                                                                        // GetCuurentImagePath.
-                                                                        logoName = Path.GetFileName(files);
+                                                                        logoName = Path.GetDirectoryName(att.Value) + "\\" + Path.GetFileName(files);
                                                                         break;
                                                                     }
                                                                 }
@@ -459,7 +455,7 @@ namespace ReadingMode
                                                                         String tmp = Path.GetFileNameWithoutExtension(files);
                                                                         if (tmp.ToLowerInvariant().Contains(fileName.ToLowerInvariant() + ".scale"))
                                                                         {
-                                                                            logoName = Path.GetFileName(files);
+                                                                            logoName = (isEnUs ? "\\en-us\\" : "") + Path.GetDirectoryName(att.Value) + "\\" + Path.GetFileName(files);
                                                                             break;
                                                                         }
                                                                     }
@@ -790,15 +786,13 @@ namespace ReadingMode
                                         // For a 32-bit process, File-System Redirection makes a
                                         // system32 path resolve elsewhere, so the file is looked
                                         // up again through the sysnative alias.
-                                        if (path.Contains("system32"))
+                                        if (path.ToLowerInvariant().Contains("system32"))
                                         {
                                             string appName = Path.GetFileName(path);
                                             string newPath = "c:\\Windows\\sysnative\\" + appName;
                                             if (File.Exists(newPath))
                                             {
-                                                // The creation date is read from the original path,
-                                                // not the sysnative one.
-                                                FileInfo fi = new FileInfo(path);
+                                                FileInfo fi = new FileInfo(newPath);
                                                 MetroAppsElement mae = new MetroAppsElement(newPath, fi.CreationTime);
                                                 string name = Path.GetFileNameWithoutExtension(newPath);
 
