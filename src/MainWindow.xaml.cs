@@ -90,8 +90,8 @@ namespace ReadingMode
         /// These are scale factors from a 1366×768 design layout. For example, on a 1920×1080
         /// screen, sw = 1920/1366 ≈ 1.405 and sh = 1080/768 = 1.40625.
         /// </summary>
-        private static double sw = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
-        private static double sh = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
+        private static double sw = SystemParameters.PrimaryScreenWidth / 1366;
+        private static double sh = SystemParameters.PrimaryScreenHeight / 768;
         /// <summary>
         /// fh scales font sizes by the square root of the screen area relative to the design size,
         /// since 1366 × 768 = 1049088, so fonts grow as the boxes do. On a 1920×1080 screen, fh =
@@ -383,8 +383,8 @@ namespace ReadingMode
 
         private void reInit()
         {
-            sw = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
-            sh = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
+            sw = SystemParameters.PrimaryScreenWidth / 1366;
+            sh = SystemParameters.PrimaryScreenHeight / 768;
             fh = Math.Sqrt(SystemParameters.PrimaryScreenWidth * SystemParameters.PrimaryScreenHeight / 1049088.000);
         }
 
@@ -885,20 +885,20 @@ namespace ReadingMode
                         // be created and attached on the UI thread.
                         this.Dispatcher.BeginInvoke(new System.Action(() =>
                         {
-                            double swx = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
-                            double shx = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
+                            double swx = SystemParameters.PrimaryScreenWidth / 1366;
+                            double shx = SystemParameters.PrimaryScreenHeight / 768;
                             // In portrait the width and height ratios are swapped, so tiles keep
                             // their landscape proportions. For example, on a 1080×1920 screen, swx
                             // = 1080/1366 ≈ 0.79.
                             if (rotation == 0)
                             {
-                                swx = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
-                                shx = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
+                                swx = SystemParameters.PrimaryScreenWidth / 1366;
+                                shx = SystemParameters.PrimaryScreenHeight / 768;
                             }
                             else
                             {
-                                swx = (double)(SystemParameters.PrimaryScreenHeight / (double)1366);
-                                shx = (double)(SystemParameters.PrimaryScreenWidth / (double)768);
+                                swx = SystemParameters.PrimaryScreenHeight / 1366;
+                                shx = SystemParameters.PrimaryScreenWidth / 768;
                             }
                             Grid grid = new Grid();
                             grid.Width = 205 * swx;
@@ -933,8 +933,8 @@ namespace ReadingMode
                             }
                             else
                             {
-                                icon.Width = (iconGrid.Height) / (double)2.5;
-                                icon.Height = (iconGrid.Height) / (double)2.5;
+                                icon.Width = iconGrid.Height / 2.5;
+                                icon.Height = iconGrid.Height / 2.5;
 
                             }
 
@@ -1121,17 +1121,17 @@ namespace ReadingMode
 
                             this.Dispatcher.BeginInvoke(new System.Action(() =>
                             {
-                                double swx = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
-                                double shx = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
+                                double swx = SystemParameters.PrimaryScreenWidth / 1366;
+                                double shx = SystemParameters.PrimaryScreenHeight / 768;
                                 if (rotation == 0)
                                 {
-                                    swx = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
-                                    shx = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
+                                    swx = SystemParameters.PrimaryScreenWidth / 1366;
+                                    shx = SystemParameters.PrimaryScreenHeight / 768;
                                 }
                                 else
                                 {
-                                    swx = (double)(SystemParameters.PrimaryScreenHeight / (double)1366);
-                                    shx = (double)(SystemParameters.PrimaryScreenWidth / (double)768);
+                                    swx = SystemParameters.PrimaryScreenHeight / 1366;
+                                    shx = SystemParameters.PrimaryScreenWidth / 768;
                                 }
                                 Grid grid = new Grid();
 
@@ -1163,8 +1163,8 @@ namespace ReadingMode
                                 }
                                 else
                                 {
-                                    icon.Width = (iconGrid.Height) / (double)2.5;
-                                    icon.Height = (iconGrid.Height) / (double)2.5;
+                                    icon.Width = iconGrid.Height / 2.5;
+                                    icon.Height = iconGrid.Height / 2.5;
 
                                 }
 
@@ -1222,17 +1222,17 @@ namespace ReadingMode
                         {
                             this.Dispatcher.BeginInvoke(new System.Action(() =>
                             {
-                                double swx = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
-                                double shx = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
+                                double swx = SystemParameters.PrimaryScreenWidth / 1366;
+                                double shx = SystemParameters.PrimaryScreenHeight / 768;
                                 if (rotation == 0)
                                 {
-                                    swx = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
-                                    shx = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
+                                    swx = SystemParameters.PrimaryScreenWidth / 1366;
+                                    shx = SystemParameters.PrimaryScreenHeight / 768;
                                 }
                                 else
                                 {
-                                    swx = (double)(SystemParameters.PrimaryScreenHeight / (double)1366);
-                                    shx = (double)(SystemParameters.PrimaryScreenWidth / (double)768);
+                                    swx = SystemParameters.PrimaryScreenHeight / 1366;
+                                    shx = SystemParameters.PrimaryScreenWidth / 768;
                                 }
                                 Grid grid = new Grid();
 
@@ -1263,8 +1263,8 @@ namespace ReadingMode
                                 }
                                 else
                                 {
-                                    icon.Width = (iconGrid.Height) / (double)2.5;
-                                    icon.Height = (iconGrid.Height) / (double)2.5;
+                                    icon.Width = iconGrid.Height / 2.5;
+                                    icon.Height = iconGrid.Height / 2.5;
 
                                 }
 
@@ -1459,17 +1459,17 @@ namespace ReadingMode
                         this.Dispatcher.BeginInvoke(new System.Action(() =>
                         {
 
-                            double swx = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
-                            double shx = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
+                            double swx = SystemParameters.PrimaryScreenWidth / 1366;
+                            double shx = SystemParameters.PrimaryScreenHeight / 768;
                             if (rotation == 0)
                             {
-                                swx = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
-                                shx = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
+                                swx = SystemParameters.PrimaryScreenWidth / 1366;
+                                shx = SystemParameters.PrimaryScreenHeight / 768;
                             }
                             else
                             {
-                                swx = (double)(SystemParameters.PrimaryScreenHeight / (double)1366);
-                                shx = (double)(SystemParameters.PrimaryScreenWidth / (double)768);
+                                swx = SystemParameters.PrimaryScreenHeight / 1366;
+                                shx = SystemParameters.PrimaryScreenWidth / 768;
                             }
                             Grid grid = new Grid();
                             grid.Focusable = false;
@@ -1491,7 +1491,7 @@ namespace ReadingMode
                             // Apps already selected start out checked and highlighted, so the edit
                             // page shows the current selection.
                             if (isAdded)
-                                backgroundGrid.Background = (Brush)new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/images/briveria_check_bg_n.png", UriKind.Absolute)));
+                                backgroundGrid.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/images/briveria_check_bg_n.png", UriKind.Absolute)));
                             else
                                 backgroundGrid.Background = Brushes.Transparent;
                             backgroundGrid.VerticalAlignment = VerticalAlignment.Center;
@@ -1522,8 +1522,8 @@ namespace ReadingMode
                             }
                             else
                             {
-                                icon.Width = (iconGrid.Height) / (double)2.5;
-                                icon.Height = (iconGrid.Height) / (double)2.5;
+                                icon.Width = iconGrid.Height / 2.5;
+                                icon.Height = iconGrid.Height / 2.5;
                             }
 
                             icon.VerticalAlignment = VerticalAlignment.Center;
@@ -1602,17 +1602,17 @@ namespace ReadingMode
                         this.Dispatcher.BeginInvoke(new System.Action(() =>
                         {
 
-                            double swx = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
-                            double shx = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
+                            double swx = SystemParameters.PrimaryScreenWidth / 1366;
+                            double shx = SystemParameters.PrimaryScreenHeight / 768;
                             if (rotation == 0)
                             {
-                                swx = (double)(SystemParameters.PrimaryScreenWidth / (double)1366);
-                                shx = (double)(SystemParameters.PrimaryScreenHeight / (double)768);
+                                swx = SystemParameters.PrimaryScreenWidth / 1366;
+                                shx = SystemParameters.PrimaryScreenHeight / 768;
                             }
                             else
                             {
-                                swx = (double)(SystemParameters.PrimaryScreenHeight / (double)1366);
-                                shx = (double)(SystemParameters.PrimaryScreenWidth / (double)768);
+                                swx = SystemParameters.PrimaryScreenHeight / 1366;
+                                shx = SystemParameters.PrimaryScreenWidth / 768;
                             }
                             Grid grid = new Grid();
                             if (rotation == 0)
@@ -1630,7 +1630,7 @@ namespace ReadingMode
                             backgroundGrid.Height = grid.Height - 6 * shx;
                             backgroundGrid.Width = grid.Width - 60 * swx;
                             if (isAdded)
-                                backgroundGrid.Background = (Brush)new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/images/briveria_check_bg_n.png", UriKind.Absolute)));
+                                backgroundGrid.Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/images/briveria_check_bg_n.png", UriKind.Absolute)));
                             else
                                 backgroundGrid.Background = Brushes.Transparent;
                             backgroundGrid.VerticalAlignment = VerticalAlignment.Center;
@@ -1659,8 +1659,8 @@ namespace ReadingMode
                             }
                             else
                             {
-                                icon.Width = (iconGrid.Height) / (double)2.5;
-                                icon.Height = (iconGrid.Height) / (double)2.5;
+                                icon.Width = iconGrid.Height / 2.5;
+                                icon.Height = iconGrid.Height / 2.5;
 
                             }
 
@@ -1801,7 +1801,7 @@ namespace ReadingMode
                     if (ListEditRecommandAppCheckImage[i].Source == null)
                     {
                         ListEditRecommandAppCheckImage[i].Source = BitmapCheckImage;
-                        ListEditRecommandAppBackgroundGrid[i].Background = (Brush)new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/images/briveria_check_bg_n.png", UriKind.Absolute)));
+                        ListEditRecommandAppBackgroundGrid[i].Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/images/briveria_check_bg_n.png", UriKind.Absolute)));
                     }
                     else
                     {
@@ -1821,7 +1821,7 @@ namespace ReadingMode
                     if (ListEditALLAppCheckImage[i].Source == null)
                     {
                         ListEditALLAppCheckImage[i].Source = BitmapCheckImage;
-                        ListEditALLAppBackgroundGrid[i].Background = (Brush)new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/images/briveria_check_bg_n.png", UriKind.Absolute)));
+                        ListEditALLAppBackgroundGrid[i].Background = new ImageBrush(new BitmapImage(new Uri("pack://application:,,,/images/briveria_check_bg_n.png", UriKind.Absolute)));
                     }
                     else
                     {

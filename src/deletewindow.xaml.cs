@@ -127,8 +127,8 @@ namespace ReadingMode
             {
                 if (SystemParameters.PrimaryScreenWidth > SystemParameters.PrimaryScreenHeight)
                 {
-                    sw = ((double)SystemParameters.PrimaryScreenWidth / 1366);
-                    sh = ((double)SystemParameters.PrimaryScreenHeight / 768);
+                    sw = SystemParameters.PrimaryScreenWidth / 1366;
+                    sh = SystemParameters.PrimaryScreenHeight / 768;
                     this.Width = 500 * sw;
                     this.Height = 250 * sh;
                 }
@@ -136,8 +136,8 @@ namespace ReadingMode
                 {
                     // In portrait orientation the two axes swap, so the long side is still divided
                     // by 1366 and the short side by 768.
-                    sw = ((double)SystemParameters.PrimaryScreenHeight / 1366);
-                    sh = ((double)SystemParameters.PrimaryScreenWidth / 768);
+                    sw = SystemParameters.PrimaryScreenHeight / 1366;
+                    sh = SystemParameters.PrimaryScreenWidth / 768;
                     this.Width = 500 * sw;
                     this.Height = 250 * sh;
                 }
