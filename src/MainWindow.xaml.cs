@@ -205,11 +205,11 @@ namespace ReadingMode
             this.AllSV.PreviewMouseWheel += this.AllSV_PreviewMouseWheel;
             this.RecommandSV.PreviewMouseWheel += this.AllSV_PreviewMouseWheel;
             this.MainSelectedAppSV.PreviewMouseWheel += this.AllSV_PreviewMouseWheel;
-            this.xxAppScrollViewer.PreviewMouseWheel += this.AllSV_PreviewMouseWheel;
+            this.EditAppSV.PreviewMouseWheel += this.AllSV_PreviewMouseWheel;
             this.AllSV.ManipulationBoundaryFeedback += this.AllSV_ManipulationBoundaryFeedback;
             this.RecommandSV.ManipulationBoundaryFeedback += this.AllSV_ManipulationBoundaryFeedback;
             this.MainSelectedAppSV.ManipulationBoundaryFeedback += this.AllSV_ManipulationBoundaryFeedback;
-            this.xxAppScrollViewer.ManipulationBoundaryFeedback += this.AllSV_ManipulationBoundaryFeedback;
+            this.EditAppSV.ManipulationBoundaryFeedback += this.AllSV_ManipulationBoundaryFeedback;
             SizeChanged += this.MainWindow_SizeChanged;
 
             // Any stored value other than exactly "false", including a missing or empty one, is
@@ -231,11 +231,11 @@ namespace ReadingMode
             SBsetting.StatusChangeEvent += this.SBsetting_StatusChangeEvent;
 
             this.MainSelectedAppSV.MouseMove += new MouseEventHandler(MainSelectedAppSV_MouseMove);
-            this.xxAppScrollViewer.MouseMove += new MouseEventHandler(xxAppScrollViewer_MouseMove);
+            this.EditAppSV.MouseMove += new MouseEventHandler(EditAppSV_MouseMove);
             this.MainSelectedAppSV.TouchDown += new EventHandler<System.Windows.Input.TouchEventArgs>(MainSelectedAppSV_TouchDown);
             this.MainSelectedAppSV.TouchEnter += new EventHandler<System.Windows.Input.TouchEventArgs>(MainSelectedAppSV_TouchEnter);
-            this.xxAppScrollViewer.TouchDown += new EventHandler<System.Windows.Input.TouchEventArgs>(xxAppScrollViewer_TouchDown);
-            this.xxAppScrollViewer.TouchEnter += new EventHandler<System.Windows.Input.TouchEventArgs>(xxAppScrollViewer_TouchEnter);
+            this.EditAppSV.TouchDown += new EventHandler<System.Windows.Input.TouchEventArgs>(EditAppSV_TouchDown);
+            this.EditAppSV.TouchEnter += new EventHandler<System.Windows.Input.TouchEventArgs>(EditAppSV_TouchEnter);
 
             // After a mouse move, this timer hides the scroll bars again one second later. The
             // MouseMove handlers restart it on each move, so the bars stay visible while the mouse
@@ -246,14 +246,14 @@ namespace ReadingMode
 
         }
 
-        private void xxAppScrollViewer_TouchEnter(object sender, TouchEventArgs e)
+        private void EditAppSV_TouchEnter(object sender, TouchEventArgs e)
         {
-            this.xxAppScrollViewer.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
+            this.EditAppSV.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
         }
 
-        private void xxAppScrollViewer_TouchDown(object sender, TouchEventArgs e)
+        private void EditAppSV_TouchDown(object sender, TouchEventArgs e)
         {
-            this.xxAppScrollViewer.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
+            this.EditAppSV.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
         }
 
         private void MainSelectedAppSV_TouchEnter(object sender, System.Windows.Input.TouchEventArgs e)
@@ -282,7 +282,7 @@ namespace ReadingMode
 
         private void EditScrollTimer_Tick(object sender, EventArgs e)
         {
-            this.xxAppScrollViewer.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
+            this.EditAppSV.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
 
             if (rotation == 0)
             {
@@ -294,14 +294,14 @@ namespace ReadingMode
             }
         }
 
-        private void xxAppScrollViewer_MouseMove(object sender, MouseEventArgs e)
+        private void EditAppSV_MouseMove(object sender, MouseEventArgs e)
         {
             // StylusDevice is null only for a real mouse. Touch and pen input also raise mouse
             // events, and they must not bring the scroll bar back.
             if (e.StylusDevice == null)
             {
                 EditScrollTimer.Stop();
-                this.xxAppScrollViewer.HorizontalScrollBarVisibility = ScrollBarVisibility.Auto;
+                this.EditAppSV.HorizontalScrollBarVisibility = ScrollBarVisibility.Auto;
                 EditScrollTimer.Start();
             }
 
@@ -411,7 +411,7 @@ namespace ReadingMode
             }
 
 
-            this.xxAppScrollViewer.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
+            this.EditAppSV.HorizontalScrollBarVisibility = ScrollBarVisibility.Hidden;
 
             if (rotation == 0)
             {
@@ -585,8 +585,8 @@ namespace ReadingMode
             SetUI.setCustomUIElement(BOk_AddGrid, 45, 165, 0, 0, 36, 26, 16);
             SetUI.setCustomUIElement(LineEdit1, 2, 440, 31, 153, 0, 0, -1);
             SetUI.setCustomUIElement(LineEdit2, 2, 836, 502, 153, 0, 0, -1);
-            SetUI.setCustomUIElement(xxAppScrollViewer, 441, 1366, 0, 220, 0, 0, -1);
-            SetUI.setCustomUIElement(xxAppGridViewer, 466, -1, 0, 0, 0, 0, -1);
+            SetUI.setCustomUIElement(EditAppSV, 441, 1366, 0, 220, 0, 0, -1);
+            SetUI.setCustomUIElement(EditAppGrid, 466, -1, 0, 0, 0, 0, -1);
             SetUI.setCustomUIElement(TBEdit1, -1, -1, 45, 0, 0, 0, 36);
             SetUI.setCustomUIElement(TBEdit2, -1, -1, 629, 0, 0, 0, 36);
             SetUI.setCustomUIElement(EditRecommandList, 300, 535, 45, 100, 0, 0, -1);
@@ -668,8 +668,8 @@ namespace ReadingMode
             SetUI.setCustomUIElement(LineEdit2, 2, 836, 31, 736, 0, 0, -1);
             SetUI.setCustomUIElement(BEditCancel_Grid, 45, 165, 0, 0, 220, 30, 16);
             SetUI.setCustomUIElement(BEditDelete_Grid, 45, 165, 0, 0, 36, 30, 16);
-            SetUI.setCustomUIElement(xxAppScrollViewer, 925, 768, 0, 335, 0, 0, -1);
-            SetUI.setCustomUIElement(xxAppGridViewer, 790, -1, 0, 0, 0, 0, -1);
+            SetUI.setCustomUIElement(EditAppSV, 925, 768, 0, 335, 0, 0, -1);
+            SetUI.setCustomUIElement(EditAppGrid, 790, -1, 0, 0, 0, 0, -1);
             SetUI.setCustomUIElement(TBEdit1, -1, -1, 45, 0, 0, 0, 36);
             SetUI.setCustomUIElement(TBEdit2, -1, -1, 629, 0, 0, 0, 36);
             SetUI.setCustomUIElement(EditRecommandList, 790, 535, 45, 100, 0, 0, -1);
@@ -1418,18 +1418,18 @@ namespace ReadingMode
                                 {
                                     if (rotation == 0)
                                     {
-                                        xxAppScrollViewer.ScrollToLeftEnd();
+                                        EditAppSV.ScrollToLeftEnd();
                                         // The scroll width grows in columns of 260 units. In
                                         // landscape, 40 apps give 40/4 = 10 columns, so
                                         // EditAllList is 2600 wide. In portrait, 40/12 + 2 = 5
                                         // columns give 1300. The division is integer division.
-                                        xxAppGridViewer.Width = (595 * sw )+ ((_appList.Count) / 4) * 260;
+                                        EditAppGrid.Width = (595 * sw )+ ((_appList.Count) / 4) * 260;
                                         EditAllList.Width = (_appList.Count / 4) * 260;
                                     }
                                     else
                                     {
-                                        xxAppScrollViewer.ScrollToLeftEnd();
-                                        xxAppGridViewer.Width = (595 * sw) + ((_appList.Count) / 12 + 2) * 260;
+                                        EditAppSV.ScrollToLeftEnd();
+                                        EditAppGrid.Width = (595 * sw) + ((_appList.Count) / 12 + 2) * 260;
                                         EditAllList.Width = (_appList.Count / 12 + 2) * 260;
                                     }
                                 }));
