@@ -10,11 +10,10 @@ namespace ReadingMode
     {
 
         /// <summary>
-        /// Registered under the name "StatusOn", which is the name used when binding in XAML, even
-        /// though the field is named differently. A change made through SetValue or a binding
-        /// moves the knob too.
+        /// Registered under the name "StatusOn", which is the name used when binding in XAML. A
+        /// change made through SetValue or a binding moves the knob too.
         /// </summary>
-        public static DependencyProperty SeamlessStatusProperty =
+        public static DependencyProperty StatusOnProperty =
                     DependencyProperty.Register("StatusOn", typeof(bool), typeof(MySwitchButton),
                         new PropertyMetadata(false, (d, e) => ((MySwitchButton)d).UpdateImage()));
 
@@ -31,10 +30,10 @@ namespace ReadingMode
 
         public bool StatusOn
         {
-            get { return (bool)GetValue(SeamlessStatusProperty); }
+            get { return (bool)GetValue(StatusOnProperty); }
             // Setting the value through the CLR property moves the knob even when the value is
             // unchanged, which puts back a knob left midway by a drag.
-            set { SetValue(SeamlessStatusProperty, value); UpdateImage(); }
+            set { SetValue(StatusOnProperty, value); UpdateImage(); }
         }
 
         /**
@@ -132,7 +131,7 @@ namespace ReadingMode
 
             ButtonSwitchImage.MouseLeftButtonUp += new MouseButtonEventHandler(ControlMouseLeftButtonUp);
             this.MouseLeftButtonUp += new MouseButtonEventHandler(ControlMouseLeftButtonUp);
-            this.MouseLeave += new MouseEventHandler(CloseLidStatusControl_MouseLeave);
+            this.MouseLeave += new MouseEventHandler(MySwitchButton_MouseLeave);
             this.Loaded += MySwitchButton_Loaded;
         }
 
@@ -181,7 +180,7 @@ namespace ReadingMode
 
         #region Mouse and Touch
 
-        private void CloseLidStatusControl_MouseLeave(object sender, MouseEventArgs e)
+        private void MySwitchButton_MouseLeave(object sender, MouseEventArgs e)
         {
             AfterScrolling();
         }
@@ -256,7 +255,7 @@ namespace ReadingMode
         /// Clicking the track toggles the state and ends any drag, so the event fires exactly once
         /// for the click.
         /// </summary>
-        private void Image_MouseDown_1(object sender, MouseButtonEventArgs e)
+        private void BackgroundImage_MouseDown(object sender, MouseButtonEventArgs e)
         {
             // switch status when click
             StatusOn = !StatusOn;
