@@ -10,7 +10,6 @@ using System.Security.Principal;
 using Windows.Management.Deployment;
 using Windows.ApplicationModel;
 
-using ReadingMode;
 using System.Runtime.InteropServices;
 
 namespace ReadingMode
@@ -44,7 +43,6 @@ namespace ReadingMode
         private String GetDisplayName(String dirPath, String name)
         {
 
-            DirectoryInfo dir = new DirectoryInfo(dirPath);
 
             string xmlPath = dirPath + "\\AppxManifest.xml";
 
@@ -105,9 +103,8 @@ namespace ReadingMode
         /// Returns the Id attribute of the first Application element that has one, or null. A null
         /// result makes the caller drop the package.
         /// </summary>
-        private String GetidName(String dirPath)
+        private String GetIdName(String dirPath)
         {
-            DirectoryInfo dir = new DirectoryInfo(dirPath);
             string xmlPath = dirPath + "\\AppxManifest.xml";
 
             XmlDocument xd = new XmlDocument();
@@ -159,7 +156,6 @@ namespace ReadingMode
         /// </summary>
         private String GetBackground(String dirPath)
         {
-            DirectoryInfo dir = new DirectoryInfo(dirPath);
             string xmlPath = dirPath + "\\AppxManifest.xml";
 
             XmlDocument xd = new XmlDocument();
@@ -215,7 +211,7 @@ namespace ReadingMode
         /// folder whose name contains "png", or null if there is none. Throws if the folder itself
         /// is missing.
         /// </summary>
-        private string GetCuurentImagePath(string imagePath)
+        private string GetCurrentImagePath(string imagePath)
         {
             string output = null;
             string dirpath = System.IO.Path.GetDirectoryName(imagePath);
@@ -236,7 +232,6 @@ namespace ReadingMode
         //metroAppsICOの取得
         private KeyValuePair<string,string> GetImage(String dirPath, String name)
         {
-            DirectoryInfo dirInfo = new DirectoryInfo(dirPath);
 
             string xmlPath = dirPath + "\\AppxManifest.xml";
 
@@ -349,7 +344,7 @@ namespace ReadingMode
                 logoName = dirPath + "\\" + logoName;
                 if (!File.Exists(logoName))
                 {
-                    logoName = GetCuurentImagePath(logoName);
+                    logoName = GetCurrentImagePath(logoName);
 
                 }
             }
@@ -362,7 +357,6 @@ namespace ReadingMode
         /// </summary>
         private KeyValuePair<string, string> GetImage2(String dirPath, String name)
         {
-            DirectoryInfo dirInfo = new DirectoryInfo(dirPath);
 
             string xmlPath = dirPath + "\\AppxManifest.xml";
 
@@ -506,7 +500,7 @@ namespace ReadingMode
                     logoName = dirPath + "\\" + logoName;
                     if (!File.Exists(logoName))
                     {
-                        logoName = GetCuurentImagePath(logoName);
+                        logoName = GetCurrentImagePath(logoName);
 
                     }
                 }
@@ -572,11 +566,11 @@ namespace ReadingMode
                                     // buffer length.
                                     StringBuilder output = new StringBuilder(1024);
 
-                                    int rr = SHLoadIndirectString(resourcesPriPath, output, output.Capacity, IntPtr.Zero);
+                                    int hresult = SHLoadIndirectString(resourcesPriPath, output, output.Capacity, IntPtr.Zero);
 
                                     // A return value of 0 (S_OK) means success; any other HRESULT
                                     // drops the name, so the package name is used instead.
-                                    if (rr == 0)
+                                    if (hresult == 0)
                                     {
                                         name = output.ToString();
                                     }
@@ -602,11 +596,11 @@ namespace ReadingMode
                         // causes the package to be skipped.
                         if (name.Contains('.'))
                         {
-                            String[] targetIndex = name.Split('.');
-                            name = targetIndex[targetIndex.Length - 1];
+                            String[] nameParts = name.Split('.');
+                            name = nameParts[nameParts.Length - 1];
                             name = name.Replace("Bing","");
                         }
-                        string id = GetidName(package.InstalledLocation.Path);
+                        string id = GetIdName(package.InstalledLocation.Path);
 
                         // A package is listed only if it has a family name, a display name and an
                         // application Id.
@@ -711,22 +705,22 @@ namespace ReadingMode
             
                 // Name sort: the sorted names are matched back to elements. Each match is removed
                 // from the source list, so duplicate names still map to distinct elements.
-                String[] targetIndexOrder = new String[metroAppList.Count];
+                String[] sortedNames = new String[metroAppList.Count];
 
                 for (int i = 0; i < metroAppList.Count; i++)
                 {
-                    targetIndexOrder[i] = metroAppList[i].Name;
+                    sortedNames[i] = metroAppList[i].Name;
                 }
-                Array.Sort(targetIndexOrder);
+                Array.Sort(sortedNames);
 
                 List<MetroAppsElement> sortedmetroAppList = new List<MetroAppsElement>();
 
 
-                for (int j = 0; j < targetIndexOrder.Length; j++)
+                for (int j = 0; j < sortedNames.Length; j++)
                 {
                     for (int k = 0; k < metroAppList.Count; k++)
                     {
-                        if (metroAppList[k].Name.Equals(targetIndexOrder[j]))
+                        if (metroAppList[k].Name.Equals(sortedNames[j]))
                         {
                             sortedmetroAppList.Add(metroAppList[k]);
                             metroAppList.Remove(metroAppList[k]);
@@ -741,7 +735,7 @@ namespace ReadingMode
         }
 
         //デスクトップのリストを入れ込むメソッド 
-        private void GetDesktopAppList(ref List<MetroAppsElement> _appList)
+        private void GetDesktopAppList(ref List<MetroAppsElement> appList)
         {
             try
             {
@@ -764,7 +758,6 @@ namespace ReadingMode
                                     {
                                         FileInfo fi = new FileInfo(path);
                                         MetroAppsElement mae = new MetroAppsElement(path, fi.CreationTime);
-                                        string name = Path.GetFileNameWithoutExtension(path);
 
                                         bool isAdd = false;
                                         for (int i = 0; i < desktopList.Count; i++)
@@ -794,7 +787,6 @@ namespace ReadingMode
                                             {
                                                 FileInfo fi = new FileInfo(newPath);
                                                 MetroAppsElement mae = new MetroAppsElement(newPath, fi.CreationTime);
-                                                string name = Path.GetFileNameWithoutExtension(newPath);
 
                                                 bool isAdd = false;
                                                 for (int i = 0; i < desktopList.Count; i++)
@@ -847,27 +839,27 @@ namespace ReadingMode
                     }
                     for (int i = 0; i < desktopList.Count; i++)
                     {
-                        _appList.Add(desktopList[i]);
+                        appList.Add(desktopList[i]);
                     }
 
                 }
                 else
                 {
-                    String[] targetIndexOrder = new String[desktopList.Count];
+                    String[] sortedNames = new String[desktopList.Count];
 
                     for (int i = 0; i < desktopList.Count; i++)
                     {
-                        targetIndexOrder[i] = desktopList[i].Name;
+                        sortedNames[i] = desktopList[i].Name;
                     }
-                    Array.Sort(targetIndexOrder);
+                    Array.Sort(sortedNames);
 
                     List<MetroAppsElement> sortedmetroAppList = new List<MetroAppsElement>();
 
-                    for (int j = 0; j < targetIndexOrder.Length; j++)
+                    for (int j = 0; j < sortedNames.Length; j++)
                     {
                         for (int k = 0; k < desktopList.Count; k++)
                         {
-                            if (desktopList[k].Name.Equals(targetIndexOrder[j]))
+                            if (desktopList[k].Name.Equals(sortedNames[j]))
                             {
                                 sortedmetroAppList.Add(desktopList[k]);
                                 desktopList.Remove(desktopList[k]);
@@ -878,7 +870,7 @@ namespace ReadingMode
 
                     for (int i = 0; i < sortedmetroAppList.Count; i++)
                     {
-                        _appList.Add(sortedmetroAppList[i]);
+                        appList.Add(sortedmetroAppList[i]);
                     }
 
                 }
