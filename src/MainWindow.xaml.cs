@@ -821,11 +821,8 @@ namespace ReadingMode
 
 
                 // This reads the selected app IDs and desktop exe paths from the per-user file.
-                // The Names strings are read but not used below.
                 String[] AppIDs = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/metro");
-                String[] AppIDsString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/metro");
                 String[] AppExes = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/desktop");
-                String[] AppExesString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/desktop");
                 
                     this.Dispatcher.BeginInvoke(new System.Action(() =>
                     {
@@ -851,11 +848,11 @@ namespace ReadingMode
                 // The installed app list is fetched on this worker thread, so a slow search does
                 // not block the UI.
                 MetroAppsSearcher searcher = new MetroAppsSearcher();
-                List<MetroAppsElement> _appList = searcher.GetMetroAppList();
+                List<MetroAppsElement> appList = searcher.GetMetroAppList();
 
-                foreach (MetroAppsElement app in _appList)
+                foreach (MetroAppsElement app in appList)
                 {
-                    bool isSeted = false;
+                    bool isAdded = false;
 
                     // An app is shown when its ID or exe path exactly matches a stored entry. The
                     // comparison is ordinal and case-sensitive.
@@ -863,22 +860,22 @@ namespace ReadingMode
                     {
                         if (app.IDorExePath.Equals(AppIDs[i]))
                         {
-                            isSeted = true;
+                            isAdded = true;
                             break;
                         }
                     }
 
                     for (int i = 0; i < AppExes.Length; i++)
                     {
-                        if (isSeted)
+                        if (isAdded)
                             break;
                         if (app.IDorExePath.Equals(AppExes[i]))
                         {
-                            isSeted = true;
+                            isAdded = true;
                         }
                     }
 
-                    if (isSeted)
+                    if (isAdded)
                     {
 
                         // The row is built inside the dispatcher action because WPF elements must
@@ -1027,10 +1024,8 @@ namespace ReadingMode
                 // edit pages.
                 String[] AppIDs = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/metro");
                 String[] AppExes = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/desktop");
-                String[] AppNames = MetroAppNamesString.Split(',');
-                String[] AppNames2 = DesktopAppNamesString.Split(',');
-                String[] AppIDs2 = XMLControler.readXML(MainWindow.XmlPath, "//recommand", "metro").Split(',');
-                String[] AppExes2 = XMLControler.readXML(MainWindow.XmlPath, "//recommand", "desktop").Split(',');
+                String[] RecommandAppIDs = XMLControler.readXML(MainWindow.XmlPath, "//recommand", "metro").Split(',');
+                String[] RecommandAppExes = XMLControler.readXML(MainWindow.XmlPath, "//recommand", "desktop").Split(',');
 
 
                 this.Dispatcher.BeginInvoke(new System.Action(() =>
@@ -1064,53 +1059,53 @@ namespace ReadingMode
                 }));
 
                 MetroAppsSearcher searcher = new MetroAppsSearcher();
-                List<MetroAppsElement> _appList = searcher.GetMetroAppList();
+                List<MetroAppsElement> appList = searcher.GetMetroAppList();
 
-                foreach (MetroAppsElement app in _appList)
+                foreach (MetroAppsElement app in appList)
                 {
 
 
                     bool isRecommandApp = false;
-                    bool issetted = false;
+                    bool isAdded = false;
 
                     for (int i = 0; i < AppIDs.Length; i++)
                     {
                         if (app.IDorExePath.Equals(AppIDs[i]))
                         {
-                            issetted = true;
+                            isAdded = true;
                             break;
                         }
                     }
 
                     for (int i = 0; i < AppExes.Length; i++)
                     {
-                        if (issetted)
+                        if (isAdded)
                             break;
 
                         if (app.IDorExePath.Equals(AppExes[i]))
                         {
-                            issetted = true;
+                            isAdded = true;
                         }
                     }
 
                     // Apps that are already selected are left out of both lists. The rest go to
                     // the recommended list or to the all-apps list.
-                    if (!issetted)
+                    if (!isAdded)
                     {
-                        for (int i = 0; i < AppIDs2.Length; i++)
+                        for (int i = 0; i < RecommandAppIDs.Length; i++)
                         {
-                            if (app.IDorExePath.Equals(AppIDs2[i]))
+                            if (app.IDorExePath.Equals(RecommandAppIDs[i]))
                             {
                                 isRecommandApp = true;
                                 break;
                             }
                         }
 
-                        for (int i = 0; i < AppExes2.Length; i++)
+                        for (int i = 0; i < RecommandAppExes.Length; i++)
                         {
                             if (isRecommandApp)
                                 break;
-                            if (app.IDorExePath.Equals(AppExes2[i]))
+                            if (app.IDorExePath.Equals(RecommandAppExes[i]))
                             {
                                 isRecommandApp = true;
                             }
@@ -1362,13 +1357,11 @@ namespace ReadingMode
                 }));
 
                 String[] AppIDs = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/metro");
-                String[] AppIDsString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/metro");
                 String[] AppExes = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/desktop");
-                String[] AppExesString = XMLControler.LoadXmlNodesNames(CurrentUserXmlPath, "/setting/desktop");
                 // The recommended IDs come from the per-user file's recommand nodes. Entries found
                 // there go to the left list, and all other apps go to the right list.
-                String[] AppIDs2 = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/recommand/metro");
-                String[] AppExes2 = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/recommand/desktop");
+                String[] RecommandAppIDs = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/recommand/metro");
+                String[] RecommandAppExes = XMLControler.LoadXmlNodes(CurrentUserXmlPath, "/setting/recommand/desktop");
                 this.Dispatcher.BeginInvoke(new System.Action(() =>
                 {
                     if (rotation == 0)
@@ -1385,9 +1378,9 @@ namespace ReadingMode
                 }));
 
                 MetroAppsSearcher searcher = new MetroAppsSearcher();
-                List<MetroAppsElement> _appList = searcher.GetMetroAppList();
+                List<MetroAppsElement> appList = searcher.GetMetroAppList();
 
-                foreach (MetroAppsElement app in _appList)
+                foreach (MetroAppsElement app in appList)
                 {
                     bool isRecommandApp = false;
                     bool isAdded = false;
@@ -1423,32 +1416,32 @@ namespace ReadingMode
                                         // landscape, 40 apps give 40/4 = 10 columns, so
                                         // EditAllList is 2600 wide. In portrait, 40/12 + 2 = 5
                                         // columns give 1300. The division is integer division.
-                                        EditAppGrid.Width = (595 * sw )+ ((_appList.Count) / 4) * 260;
-                                        EditAllList.Width = (_appList.Count / 4) * 260;
+                                        EditAppGrid.Width = (595 * sw )+ ((appList.Count) / 4) * 260;
+                                        EditAllList.Width = (appList.Count / 4) * 260;
                                     }
                                     else
                                     {
                                         EditAppSV.ScrollToLeftEnd();
-                                        EditAppGrid.Width = (595 * sw) + ((_appList.Count) / 12 + 2) * 260;
-                                        EditAllList.Width = (_appList.Count / 12 + 2) * 260;
+                                        EditAppGrid.Width = (595 * sw) + ((appList.Count) / 12 + 2) * 260;
+                                        EditAllList.Width = (appList.Count / 12 + 2) * 260;
                                     }
                                 }));
 
-                    for (int i = 0; i < AppIDs2.Length; i++)
+                    for (int i = 0; i < RecommandAppIDs.Length; i++)
                     {
-                        if (app.IDorExePath.Equals(AppIDs2[i]))
+                        if (app.IDorExePath.Equals(RecommandAppIDs[i]))
                         {
                             isRecommandApp = true;
                             break;
                         }
                     }
 
-                    for (int i = 0; i < AppExes2.Length; i++)
+                    for (int i = 0; i < RecommandAppExes.Length; i++)
                     {
                         if (isRecommandApp)
                             break;
 
-                        if (app.IDorExePath.Equals(AppExes2[i]))
+                        if (app.IDorExePath.Equals(RecommandAppExes[i]))
                         {
                             isRecommandApp = true;
                         }
@@ -2039,7 +2032,7 @@ namespace ReadingMode
             this.WindowState = WindowState.Minimized;
         }
 
-        private void BS_Click(object sender, RoutedEventArgs e)
+        private void BSetting_Click(object sender, RoutedEventArgs e)
         {
             GBot.Visibility = Visibility.Visible;
             motherLine2.Visibility = Visibility.Visible;
