@@ -52,8 +52,7 @@ namespace ReadingMode
             // The +1 covers the terminating NUL. For "abc" in a single-byte code page, cbData is
             // 4.
             cdData.cbData = Encoding.Default.GetBytes(strMsg).Length + 1;//确切要传输的长度！
-            int result = 0;
-            result = SendMessage(ptrWnd, WM_COPYDATA, 0, ref cdData);
+            SendMessage(ptrWnd, WM_COPYDATA, 0, ref cdData);
             return;
         }
     }

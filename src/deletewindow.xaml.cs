@@ -222,9 +222,9 @@ namespace ReadingMode
                     }
                 }
             }
-            catch (Exception eeee)
+            catch (Exception ex)
             {
-                MessageBox.Show(eeee.ToString());
+                MessageBox.Show(ex.ToString());
             }
             // Returns zero and leaves handled as it was, so WPF still processes every message in
             // its normal way.
