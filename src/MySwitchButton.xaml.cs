@@ -91,30 +91,30 @@ namespace ReadingMode
         /// </summary>
         public void SetImageDisable()
         {
-            BitmapImage bi3 = new BitmapImage();
-            bi3.BeginInit();
-            bi3.UriSource = new Uri("pack://application:,,,/Images/osd_bg.png");
-            bi3.EndInit();
-            ButtonSwitchImage.Source = bi3;
-            bi3 = new BitmapImage();
-            bi3.BeginInit();
-            bi3.UriSource = new Uri("pack://application:,,,/Images/briveria_switch_bar_on.png");
-            bi3.EndInit();
-            BackgroundImage.Source = bi3;
+            BitmapImage bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.UriSource = new Uri("pack://application:,,,/Images/osd_bg.png");
+            bitmap.EndInit();
+            ButtonSwitchImage.Source = bitmap;
+            bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.UriSource = new Uri("pack://application:,,,/Images/briveria_switch_bar_on.png");
+            bitmap.EndInit();
+            BackgroundImage.Source = bitmap;
         }
 
         public void SetImageEnable()
         {
-            BitmapImage bi3 = new BitmapImage();
-            bi3.BeginInit();
-            bi3.UriSource = new Uri("pack://application:,,,/Images/briveria_switch_btn.png");
-            bi3.EndInit();
-            ButtonSwitchImage.Source = bi3;
-            bi3 = new BitmapImage();
-            bi3.BeginInit();
-            bi3.UriSource = new Uri("pack://application:,,,/Images/briveria_switch_bar_off.png");
-            bi3.EndInit();
-            BackgroundImage.Source = bi3;
+            BitmapImage bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.UriSource = new Uri("pack://application:,,,/Images/briveria_switch_btn.png");
+            bitmap.EndInit();
+            ButtonSwitchImage.Source = bitmap;
+            bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.UriSource = new Uri("pack://application:,,,/Images/briveria_switch_bar_off.png");
+            bitmap.EndInit();
+            BackgroundImage.Source = bitmap;
         }
 
         #region Initial
